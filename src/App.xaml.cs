@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace MediumT
+{
+    public partial class App : Application
+    {
+    }
+}
