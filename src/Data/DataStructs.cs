@@ -29,4 +29,10 @@ namespace MediumT.Data
         /// </summary>
         public bool CategoryState;
     }
+
+    public enum TaskGroupingOption
+    {
+        Ungrouped,
+        GroupedByCategory
+    }
 }
