@@ -531,6 +531,9 @@ namespace MediumT
 		{
 			String userTaskFileName = Path.Combine(userDataFolder, Properties.Settings.Default.TaskFileName);
 
+			// From here on, saves go back to the default task file.
+			lastLoadedFile = userTaskFileName;
+
 			if (File.Exists(userTaskFileName))
 			{
 				// imageList is passed in so loaded tasks can be given icons by their stored keys.
@@ -543,9 +546,6 @@ namespace MediumT
 				}
 
 				ListIsDirty = false;
-
-				// From here on, saves go back to the default task file.
-				lastLoadedFile = userTaskFileName;
 			}
 		}
 
@@ -575,6 +575,8 @@ namespace MediumT
 					InsertTaskForView(tli);
 					rawTaskList.Add(tli);
 				}
+
+				ListIsDirty = false;
 
 				MessageBoxResult saveAsDefault = System.Windows.MessageBox.Show(this, "Do you want to replace your default task list with the tasks you've just imported? (If you say 'Yes', your current default list of tasks will be overwritten)", "Replace tasks?", MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No);
 
@@ -747,6 +749,7 @@ namespace MediumT
 				if (s.Children.Count == 0 && s != this.uncategorizedStack && s != this.stackPanel1)
 				{
 					this.stackPanel1.Children.Remove(s.Tag as CategoryPanel);
+					this.categoryPanels.Remove((s.Tag as CategoryPanel).CategoryName);
 				}
 			}
 
@@ -814,6 +817,7 @@ namespace MediumT
 			StackPanel parent = item.Parent as StackPanel;
 			parent.Children.Remove(item);
 			rawTaskList.Remove(item);
+			ListIsDirty = true;
 		}
 
 		void editItemText_KeyDown(object sender, KeyEventArgs e)
@@ -828,7 +832,7 @@ namespace MediumT
 			{
 				// Enter applies the text and icon just as the save button does. Escape closes the
 				// editor without changes.
-				itemEditor.TargetItem.itemText.Text = itemEditor.editItemText.Text;
+				itemEditor.TargetItem.TaskText = itemEditor.editItemText.Text;
 				itemEditor.TargetItem.itemIcon.Source = ((Image)(itemEditor.editIcon.SelectedItem)).Source;
 				closeEditor = true;
 				ListIsDirty = true;
@@ -1042,7 +1046,7 @@ namespace MediumT
 			Grid editButtonGrid = saveEditsButton.Parent as Grid;
 			TaskItemEditor itemEditor = editButtonGrid.Parent as TaskItemEditor;
 
-			itemEditor.TargetItem.itemText.Text = itemEditor.editItemText.Text;
+			itemEditor.TargetItem.TaskText = itemEditor.editItemText.Text;
 			itemEditor.TargetItem.itemIcon.Source = ((Image)(itemEditor.editIcon.SelectedItem)).Source;
 			ListIsDirty = true;
 

@@ -16,9 +16,7 @@ namespace MediumT.Windows
             donationLink.Text = Settings.Default.DefaultURL;
             donationLink.MouseUp += new MouseButtonEventHandler(followLink_MouseUp);
             iconsLink.MouseUp += new MouseButtonEventHandler(followLink_MouseUp);
-            // The date pattern puts day before month, so a release date of 2013-03-07 shows as
-            // 2013-07-03.
-            VersionTextBlock.Text = String.Format("Version {0}.{1} ({2:yyyy-dd-MM})", Settings.Default.MajorVersion, Settings.Default.MinorVersion, Settings.Default.ReleaseDate);
+            VersionTextBlock.Text = String.Format("Version {0}.{1} ({2:yyyy-MM-dd})", Settings.Default.MajorVersion, Settings.Default.MinorVersion, Settings.Default.ReleaseDate);
         }
 
         private void followLink_MouseUp(object sender, MouseButtonEventArgs e)
