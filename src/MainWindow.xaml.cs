@@ -385,8 +385,9 @@ namespace MediumT
 
 			trayIcon.Visible = false;
 
-			// Uses the same atom id that was registered in the constructor.
+			// Uses the same atom id that was registered in the constructor, then releases the atom.
 			UnregisterHotKey(hotkeyHelper.Handle, hotKeyId);
+			GlobalDeleteAtom(hotKeyId);
 		}
 
 		private void taskEntry_Loaded(object sender, RoutedEventArgs e)
@@ -471,7 +472,8 @@ namespace MediumT
 			}
 
 			// Fallback for when both folders hold no images. It shows the first default file, or
-			// an empty BitmapImage if there are none. The fallback is never put into imageList.
+			// an empty BitmapImage if there are none. The fallback is put into imageList too, so
+			// the task editor has an icon to select.
 			if (imageList.Count == 0)
 			{
 				images = Directory.GetFiles(defaultIconFolder);
@@ -480,13 +482,16 @@ namespace MediumT
 				{
 					BitmapImage bi = new BitmapImage();
 					Image img = new Image();
-					imageComboBox.Items.Add(bi);
+					img.Source = bi;
+					imageList.Add(img.Source.ToString(), img.Source);
+					imageComboBox.Items.Add(img);
 				}
 				else
 				{
 					BitmapImage bi = new BitmapImage(new Uri(images[0]));
 					Image img = new Image();
 					img.Source = bi;
+					imageList.Add(img.Source.ToString(), img.Source);
 					imageComboBox.Items.Add(img);
 				}
 			}
@@ -725,6 +730,8 @@ namespace MediumT
 			item.MouseDown -= new MouseButtonEventHandler(item_MouseDown);
 			item.MouseDown += new MouseButtonEventHandler(item_MouseDown);
 			item.MouseUp += new MouseButtonEventHandler(item_MouseUp);
+			item.checkbox.Checked -= new RoutedEventHandler(item_checkbox_Checked);
+			item.checkbox.Unchecked -= new RoutedEventHandler(item_checkbox_Unchecked);
 			item.checkbox.Checked += new RoutedEventHandler(item_checkbox_Checked);
 			item.checkbox.Unchecked += new RoutedEventHandler(item_checkbox_Unchecked);
 		}
@@ -993,6 +1000,7 @@ namespace MediumT
 			{
 				aboutWindow = new About();
 				aboutWindow.Owner = this;
+				aboutWindow.Closed += new EventHandler(aboutWindow_Closed);
 			}
 
 			if (aboutWindow.Visibility == System.Windows.Visibility.Visible)
@@ -1003,6 +1011,12 @@ namespace MediumT
 			{
 				aboutWindow.Show();
 			}
+		}
+
+		void aboutWindow_Closed(object sender, EventArgs e)
+		{
+			// A closed window can't be shown again, so the next click creates a new one.
+			aboutWindow = null;
 		}
 
 		private void SetDefaultStateFromSettings()
@@ -1017,7 +1031,7 @@ namespace MediumT
 				this.viewUngroupedItem.IsChecked = true;
 			}
 
-			if (userSettings.WindowHeight > 0 && userSettings.WindowHeight > 0)
+			if (userSettings.WindowWidth > 0 && userSettings.WindowHeight > 0)
 			{
 				this.Left = userSettings.WindowX;
 				this.Top = userSettings.WindowY;
@@ -1067,6 +1081,7 @@ namespace MediumT
 			{
 				donationInfoWindow = new DonationInfo();
 				donationInfoWindow.Owner = this;
+				donationInfoWindow.Closed += new EventHandler(donationInfoWindow_Closed);
 			}
 
 			if (donationInfoWindow.Visibility == System.Windows.Visibility.Visible)
@@ -1077,6 +1092,12 @@ namespace MediumT
 			{
 				donationInfoWindow.Show();
 			}
+		}
+
+		void donationInfoWindow_Closed(object sender, EventArgs e)
+		{
+			// A closed window can't be shown again, so the next click creates a new one.
+			donationInfoWindow = null;
 		}
 
 		private void foundBugItem_Click(object sender, RoutedEventArgs e)
@@ -1101,44 +1122,44 @@ namespace MediumT
 				// DTDs are ignored, so a DOCTYPE in the fetched document neither stops parsing nor
 				// is processed.
 				reader.DtdProcessing = DtdProcessing.Ignore;
+
+				// Read opens the URL, so an unreachable or broken document throws here and marks
+				// the data invalid. CurrentVersion counts only after a MediumTVersionInfo element
+				// has been seen.
+				while (isValidXml && reader.Read())
+				{
+					if (reader.NodeType == XmlNodeType.Element)
+					{
+						if (isFirstNode == false)
+						{
+							if (reader.Name == "CurrentVersion")
+							{
+								try
+								{
+									// A missing or non-numeric attribute throws here. That marks the
+									// data invalid, and no result is shown.
+									majorVersion = int.Parse(reader.GetAttribute("Major"));
+									minorVersion = int.Parse(reader.GetAttribute("Minor"));
+								}
+								catch (Exception)
+								{
+									isValidXml = false;
+								}
+							}
+						}
+						else
+						{
+							if (reader.Name == "MediumTVersionInfo")
+							{
+								isFirstNode = false;
+							}
+						}
+					}
+				}
 			}
 			catch (Exception)
 			{
 				isValidXml = false;
-			}
-
-			// The reader is null only when isValidXml is false, so the short-circuit keeps Read
-			// from being called on null. CurrentVersion counts only after a MediumTVersionInfo
-			// element has been seen.
-			while (isValidXml && reader.Read())
-			{
-				if (reader.NodeType == XmlNodeType.Element)
-				{
-					if (isFirstNode == false)
-					{
-						if (reader.Name == "CurrentVersion")
-						{
-							try
-							{
-								// A missing or non-numeric attribute throws here. That marks the
-								// data invalid, and no result is shown.
-								majorVersion = int.Parse(reader.GetAttribute("Major"));
-								minorVersion = int.Parse(reader.GetAttribute("Minor"));
-							}
-							catch (Exception)
-							{
-								isValidXml = false;
-							}
-						}
-					}
-					else
-					{
-						if (reader.Name == "MediumTVersionInfo")
-						{
-							isFirstNode = false;
-						}
-					}
-				}
 			}
 
 			// Close is wrapped because the reader may be null when construction failed.
@@ -1153,7 +1174,7 @@ namespace MediumT
 			if (isValidXml)
 			{
 				if (majorVersion > Properties.Settings.Default.MajorVersion ||
-					minorVersion > Properties.Settings.Default.MinorVersion)
+					(majorVersion == Properties.Settings.Default.MajorVersion && minorVersion > Properties.Settings.Default.MinorVersion))
 				{
 					MessageBoxResult result =
 					System.Windows.MessageBox.Show(this, String.Format("The most recent version of MediumT is {0}.{1}\nYour version is {2}.{3}\n\nWould you like to visit the MediumT site to download the newest version?", majorVersion, minorVersion, Properties.Settings.Default.MajorVersion, Properties.Settings.Default.MinorVersion), "Check for updates", MessageBoxButton.YesNo, MessageBoxImage.Warning);
