@@ -675,8 +675,8 @@ namespace MediumT
 
 		private void Expander_Expanded(object sender, RoutedEventArgs e)
 		{
-			Expander itemExpando = (Expander)sender;
-			this.categoryPanelState[itemExpando.Tag.ToString()] = true;
+			Expander itemExpander = (Expander)sender;
+			this.categoryPanelState[itemExpander.Tag.ToString()] = true;
 		}
 
 		/// <summary>
