@@ -721,8 +721,7 @@ namespace MediumT
 			}
 			else
 			{
-				CategoryPanel category2 = GetOrCreateCategory(category);
-				category2.AddTask(item);
+				GetOrCreateCategory(category).AddTask(item);
 			}
 
 			// Register events
